@@ -1,0 +1,6 @@
+/// <summary>
+/// Handed to MainManager by the target's event handler; kept there.
+/// </summary>
+public interface ProcessControlInterface
+{
+}
