@@ -7,7 +7,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None, HideAndDontSave = 61 }
+    public enum HideFlags { HideAndDontSave = 61 }
     public enum KeyCode { Escape = 27 }
     public class HideInInspector : Attribute { }
 
