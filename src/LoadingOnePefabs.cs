@@ -18,6 +18,7 @@ public class LoadingOnePefabs : MonoBehaviour
     /// </summary>
     int displayProgress = 80;
     int toProgress = 30;
+    RenderTexture rt;
     // Use this for initialization
     void Start()
     {
@@ -32,7 +33,7 @@ public class LoadingOnePefabs : MonoBehaviour
         m_ARCamera.name = "ARCamera";
         // The AR camera draws into a screen-sized texture with a 16-bit depth buffer. That texture
         // is shown through the canvas RawImage, not drawn straight to the screen.
-        RenderTexture rt = new RenderTexture(Screen.width, Screen.height, 0);
+        rt = new RenderTexture(Screen.width, Screen.height, 0);
         rt.depth = 16;
         m_ARCamera.GetComponentInChildren<Camera>().targetTexture = rt;
         ControllerUtil.renderTexture = rt;
@@ -48,6 +49,12 @@ public class LoadingOnePefabs : MonoBehaviour
         ControllerUtil.ARCameraImage = canvas.transform.Find("Image").GetComponent<RawImage>();
         ControllerUtil.ARCameraImage.texture = rt;
         ConfigTrackable();
+    }
+
+    void OnDestroy()
+    {
+        // The camera's texture is made anew at each load, so it goes with this scene.
+        Destroy(rt);
     }
 
     // Update is called once per frame

@@ -62,11 +62,11 @@ public class MainControlManager : MonoBehaviour
     void Start()
     {
         mainManager = this;
-        // Start replaces the dictionaries and drops any entries added before it. The methods below
-        // also create them if they are still null.
-        m_NowTagert = new Dictionary<string, MainManager>();
-        m_NowTagertINScreen = new Dictionary<string, MainManager>();
-        m_NowTagertShow = new Dictionary<string, MainManager>();
+        // Start creates the dictionaries that are still null and keeps entries added before it, as
+        // the methods below do.
+        m_NowTagert = m_NowTagert ?? new Dictionary<string, MainManager>();
+        m_NowTagertINScreen = m_NowTagertINScreen ?? new Dictionary<string, MainManager>();
+        m_NowTagertShow = m_NowTagertShow ?? new Dictionary<string, MainManager>();
         if (isShowScanningArea)
         {
             // GameObject.Find only sees active objects, so "ScanningArea" must be active at start.
@@ -191,7 +191,7 @@ public class MainControlManager : MonoBehaviour
             {
                 kvp.Value.ReSetScene();
             }
-            m_NowTagertShow.Clear();
+            m_NowTagertShow?.Clear();
             m_NowTagert.Clear();
         }
         if (m_NowTagertINScreen != null)

@@ -16,6 +16,7 @@ public class StartUIController : MonoBehaviour
     public RawImage VideoImage;
     public string NextSceneName = "LoadingScene";
     VideoClip[] videoclips;
+    RenderTexture rt;
     // Use this for initialization
     bool fading = false;
     bool isfirst = true;
@@ -49,13 +50,18 @@ public class StartUIController : MonoBehaviour
         //视频完毕回调事件
         mVideoPlayer.loopPointReached += EndReached;
         //视频绑定rendertexture
-        RenderTexture rt = new RenderTexture(Screen.width, Screen.height, 0);
+        rt = new RenderTexture(Screen.width, Screen.height, 0);
         rt.depth = 16;
         mVideoPlayer.targetTexture = rt;
         // Each clip array needs at least two clips: [0] plays first and [1] plays after it ends.
         mVideoPlayer.clip = videoclips[0];
         VideoImage.texture = rt;
         mVideoPlayer.Play();
+    }
+    void OnDestroy()
+    {
+        // The video's texture is made anew at each load, so it goes with this screen.
+        Destroy(rt);
     }
     void EndReached(VideoPlayer vPlayer)
     {

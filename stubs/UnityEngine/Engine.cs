@@ -165,6 +165,11 @@ namespace UnityEngine
                     : wait is WaitForSeconds s ? Time.time >= s.m_until : ((AsyncOperation)wait).isDone)) Step(r);
             }
         }
+        internal override void Kill()
+        {
+            Call("OnDestroy");
+            base.Kill();
+        }
         internal void Call(string method) => GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(this, null);
     }
 
