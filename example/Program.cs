@@ -1,4 +1,4 @@
-// The start: plays the engine's part. It builds the scenes and prefabs the scripts expect, blank, as the
+// Plays the engine's part. It builds the scenes and prefabs the scripts expect, blank, as the
 // engine's editor would hold them, and runs frames while it acts as the user, the phone's camera and the tracker.
 using System;
 using System.Linq;

@@ -8,8 +8,8 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Each job runs on the start's own scenes and prefabs, through frames of the stand-in engine.
-public class JobTests
+// Each test runs on the example's own scenes and prefabs, through frames of the stand-in engine.
+public class SceneTests
 {
     static void Load(string scene, int width = 640, int height = 360)
     {
