@@ -5,14 +5,14 @@ public class ImageCutManager : MonoBehaviour
 {
     [HideInInspector]
     public Texture2D m_text;
-    Texture2D m_Targettext;
+    Texture2D m_TargetTexture;
     Camera m_eyeCamera;
     //截图比例，2为1/2
     public static int scale = 2;
 
     public Texture2D getTargetTexture()
     {
-        return m_Targettext;
+        return m_TargetTexture;
     }
 
     void Start()
@@ -49,11 +49,11 @@ public class ImageCutManager : MonoBehaviour
 
     void GetTargetImage()
     {
-        if (m_Targettext)
+        if (m_TargetTexture)
         {
-            DestroyImmediate(m_Targettext, true);
+            DestroyImmediate(m_TargetTexture, true);
         }
-        m_Targettext = new Texture2D(512 / scale, 512 / scale, TextureFormat.RGB24, true);
+        m_TargetTexture = new Texture2D(512 / scale, 512 / scale, TextureFormat.RGB24, true);
         Vector2 m_targetScale = GetComponent<MainManager>().getImageTargetSize();
         Vector3 m_point, m_point1;
         // Corners sit in the target's local XZ plane. The longer side spans -0.5 to 0.5 and the
@@ -69,8 +69,8 @@ public class ImageCutManager : MonoBehaviour
             m_point = new Vector3(-m_targetScale.x / 2 / m_targetScale.y, 0, -0.5f);
             m_point1 = new Vector3(m_targetScale.x / 2 / m_targetScale.y, 0, 0.5f);
         }
-        m_Targettext.SetPixels(getPointsColor(m_point, m_point1, 512 / scale, 512 / scale));
-        m_Targettext.Apply();
+        m_TargetTexture.SetPixels(getPointsColor(m_point, m_point1, 512 / scale, 512 / scale));
+        m_TargetTexture.Apply();
         // The cut texture is complete before ChangeAllImage runs.
         GetComponent<MainManager>().ChangeAllImage();
     }
@@ -79,30 +79,28 @@ public class ImageCutManager : MonoBehaviour
         // The world point maps to screen pixels, truncated to int, to index the full-screen
         // capture.
         Vector3 screenposition = m_eyeCamera.WorldToScreenPoint(m_point);
-        int pointX = (int)screenposition.x;
-        int pointZ = (int)screenposition.y;
         Color m_color = m_text.GetPixel((int)screenposition.x, (int)screenposition.y);
 
         return m_color;
     }
-    public Color[] getPointsColor(Vector3 m_point, Vector3 m_point1, int wight, int height)
+    public Color[] getPointsColor(Vector3 m_point, Vector3 m_point1, int width, int height)
     {
-        Color[] m_colors = new Color[wight * height];
+        Color[] m_colors = new Color[width * height];
         int count = 0;
         float differenceX = m_point1.x - m_point.x;
         float differenceZ = m_point1.z - m_point.z;
-        // Step per output pixel: a span of 1.0 over 256 pixels is about 0.0039. Since j < wight,
+        // Step per output pixel: a span of 1.0 over 256 pixels is about 0.0039. Since j < width,
         // the last sample stops one step short of m_point1.
-        float setwight = differenceX / wight;
-        float setheight = differenceZ / height;
+        float stepX = differenceX / width;
+        float stepZ = differenceZ / height;
         // The outer loop is z (rows) and the inner loop is x, matching the row-by-row order
         // SetPixels fills.
         for (int i = 0; i < height; i++)
         {
-            for (int j = 0; j < wight; j++)
+            for (int j = 0; j < width; j++)
             {
-                Vector3 changePonit = new Vector3(j * setwight, 0, i * setheight);
-                Vector3 m_newpoint = m_point + changePonit;
+                Vector3 offset = new Vector3(j * stepX, 0, i * stepZ);
+                Vector3 m_newpoint = m_point + offset;
                 // Local points go through this object's transform, so the sampled grid follows the
                 // tracked page's pose.
                 Vector3 m_changePoint = gameObject.transform.localToWorldMatrix.MultiplyPoint3x4(m_newpoint);
