@@ -74,7 +74,7 @@ public class LoadingOnePefabs : MonoBehaviour
     void SetLoadingPercentage(int displayProgress)
     {
         _progress.text = displayProgress + "%";
-        slider.value = (float)displayProgress / 100f;
+        slider.value = displayProgress / 100f;
         // Only exactly 100 hides the loading UI, and Update steps by one, so it reaches 100.
         if (displayProgress == 100)
         {
@@ -130,7 +130,7 @@ public class LoadingOnePefabs : MonoBehaviour
         IEnumerable<Vuforia.TrackableBehaviour> behaviours = Vuforia.TrackerManager.Instance.GetStateManager().GetTrackableBehaviours();
         foreach (Vuforia.TrackableBehaviour tb in behaviours)
         {
-            bool destorytrue = Vuforia.TrackerManager.Instance.GetStateManager().DestroyTrackableBehavioursForTrackable(tb.Trackable, true);
+            Vuforia.TrackerManager.Instance.GetStateManager().DestroyTrackableBehavioursForTrackable(tb.Trackable, true);
         }
         StartCoroutine(LoadPrefabs());
     }

@@ -86,6 +86,6 @@ public class LoadingSceneUI : MonoBehaviour
     void SetLoadingPercentage(int displayProgress)
     {
         _progress.text = displayProgress + "%";
-        slider.value = (float)displayProgress / 100f;
+        slider.value = displayProgress / 100f;
     }
 }

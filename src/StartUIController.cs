@@ -27,11 +27,10 @@ public class StartUIController : MonoBehaviour
     void ChooseVideo()
     {
         //根据android手机16：9 ios手机一般为3：2原始设置
-        float m_ratio = (float)Screen.width / (float)Screen.height;
+        float m_ratio = (float)Screen.width / Screen.height;
         // The ratio split is the same as in AutoImage. 16:9 phones (≈ 1.78) get the phone clips. A
         // 3:2 screen (1.5) falls below 1.6 and gets the iPad clips.
-        if (m_ratio >= 1.6
-            )
+        if (m_ratio >= 1.6)
         {
             videoclips = Phonevideoclips;
         }

@@ -13,7 +13,7 @@ namespace UnityEngine.UI
         // Use this for initialization
         void Start()
         {
-            widthxheight = (float)Screen.width / (float)Screen.height;
+            widthxheight = (float)Screen.width / Screen.height;
             AutoImageChange(widthxheight);
         }
 
@@ -21,8 +21,7 @@ namespace UnityEngine.UI
         {
             // A width/height ratio of 1.6 or more takes the 16:9 sprites (1920/1080 ≈ 1.78); 4:3
             // screens (≈ 1.33) take the 4:3 set.
-            if (m_ratio >= 1.6
-                )
+            if (m_ratio >= 1.6)
             {
                 ChangeImageSprite(Image16x9);
             }
