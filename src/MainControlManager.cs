@@ -12,7 +12,7 @@ public class MainControlManager : MonoBehaviour
     /// <summary>
     /// The shared instance is set in Start or SetMainControlManager, or else looked up lazily.
     /// </summary>
-    private static MainControlManager mainManager;
+    private static MainControlManager mainControlManager;
     /// <summary>
     /// Only stored and returned in this class.
     /// </summary>
@@ -47,21 +47,21 @@ public class MainControlManager : MonoBehaviour
     /// </summary>
     public void SetMainControlManager()
     {
-        mainManager = this;
+        mainControlManager = this;
     }
     public static MainControlManager GetMainControlManager()
     {
-        if (mainManager == null)
+        if (mainControlManager == null)
         {
             // The lazy lookup needs an active object named "ARCamera" that carries this component.
-            mainManager = GameObject.Find("ARCamera").GetComponent<MainControlManager>();
+            mainControlManager = GameObject.Find("ARCamera").GetComponent<MainControlManager>();
         }
-        return mainManager;
+        return mainControlManager;
 
     }
     void Start()
     {
-        mainManager = this;
+        mainControlManager = this;
         // Start creates the dictionaries that are still null and keeps entries added before it, as
         // the methods below do.
         m_NowTagert = m_NowTagert ?? new Dictionary<string, MainManager>();
@@ -77,7 +77,7 @@ public class MainControlManager : MonoBehaviour
         ARCamera = GameObject.Find("ARCamera").GetComponentInChildren<Camera>();
     }
 
-    public bool ChangeTarget(MainManager mTagert, bool isHideOters)
+    public bool ChangeTarget(MainManager mTagert, bool isHideOthers)
     {
         if (m_NowTagert == null)
         {
@@ -85,7 +85,7 @@ public class MainControlManager : MonoBehaviour
         }
         // Prefabs of every registered target are removed, including mTagert itself if it was
         // already registered.
-        if (isHideOters)
+        if (isHideOthers)
         {
             //清除其他物体
             foreach (KeyValuePair<String, MainManager> kvp in m_NowTagert)
